@@ -188,6 +188,8 @@ public class LevelTests
         Start("FieryDepths");
         Do("wait 1");
         Assert.Equal(42f, Position("Shredder").x, 0.1f);
+        Do("wait 2");
+        Assert.InRange(Position("Shredder").x, 43.5f, 44.5f);
         Do("move Player 30 0", "wait 0.5");
         Assert.True(Active("TreeSpikeSingle1") && !Get<SpriteRenderer>("TreeSpike").enabled);
         Assert.True(Position("TreeSpikeSingle1").y < 5f);
