@@ -10,8 +10,8 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public class Routine { public IEnumerator body; public float secondsLeft; }
-        public class Invocation
+        internal class Routine { public IEnumerator body; public float secondsLeft; }
+        internal class Invocation
         {
             public readonly string method; public float due; public readonly float repeat;
             public Invocation(string method, float due, float repeat) { this.method = method; this.due = due; this.repeat = repeat; }
@@ -77,7 +77,7 @@ namespace UnityEngine
 
         private static bool Runs(MonoBehaviour b) => !b.gameObject.destroyed && b.enabled && b.gameObject.activeInHierarchy;
 
-        public static void Call(MonoBehaviour target, string name, object argument = null)
+        internal static void Call(MonoBehaviour target, string name, object argument = null)
         {
             Type type = target.GetType();
             if (!methods.TryGetValue((type, name), out MethodInfo method))
