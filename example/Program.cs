@@ -121,6 +121,9 @@ public static class Host
         }
         else
         {
+            // A body that comes to rest against a surface stops moving along its normal
+            if (enter && first.GetComponent<Rigidbody2D>() is Rigidbody2D body)
+                body.velocity -= normal * (body.velocity.x * normal.x + body.velocity.y * normal.y);
             string message = enter ? "OnCollisionEnter2D" : "OnCollisionExit2D";
             first.SendMessage(message, new Collision2D(second, normal));
             second.SendMessage(message, new Collision2D(first, -normal));

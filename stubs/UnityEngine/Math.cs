@@ -31,7 +31,7 @@ namespace UnityEngine
 
         public override bool Equals(object other) => other is Vector2 v && this == v;
         public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
+        public override string ToString() => $"({x + 0f:0.00}, {y + 0f:0.00})";
     }
 
     public struct Vector3
