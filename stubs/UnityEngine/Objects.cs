@@ -35,13 +35,12 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        internal Component CopyTo(GameObject owner)
+        internal void CopyTo(GameObject owner)
         {
             Component copy = (Component)MemberwiseClone();
             copy.gameObject = owner;
             if (copy is MonoBehaviour behaviour) behaviour.Reset();
             owner.components.Add(copy);
-            return copy;
         }
     }
 
