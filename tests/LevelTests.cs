@@ -197,6 +197,11 @@ public class LevelTests
         Assert.False(Active("TreeSpikeSingle1"));
         Assert.True(Get<SpriteRenderer>("TreeSpike").enabled && Get<SpriteRenderer>("Slime").enabled);
         Assert.Equal(new Vector3(25f, 0f, 0f), Position("Slime"));
+        // Back on its ground, the slime walks on instead of turning each frame
+        Do("wait 1.5");
+        float respawned = Position("Slime").x;
+        Do("wait 0.5");
+        Assert.Equal(respawned - 0.5f, Position("Slime").x, 0.05f);
     }
 
     [Fact]

@@ -12,10 +12,6 @@ public class SlimeGroundCheck : MonoBehaviour {
     }
 
     private void Update() {
-        if (gameHandler.playedDied) {
-            collisionCount = 0;
-        }
-
         if (collisionCount > 0) {
             slime.isgrounded = true;
         }
