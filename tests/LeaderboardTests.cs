@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net.Http;
 using System.Threading;
 using UnityEngine;
@@ -7,6 +8,17 @@ using static Play;
 // Each test starts the stand-in leaderboard server on a free loopback port
 public class LeaderboardTests : System.IDisposable
 {
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
+
+    // A locale such as German: a comma before decimals, dots between thousands
+    static void CommaDecimals()
+    {
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+    }
+
     public LeaderboardTests()
     {
         int port = FreePort();
@@ -15,11 +27,16 @@ public class LeaderboardTests : System.IDisposable
         Proxy(port);
     }
 
-    public void Dispose() => NoServer();
+    public void Dispose()
+    {
+        NoServer();
+        CultureInfo.CurrentCulture = culture;
+    }
 
     [Fact]
     public void AFinishInBloodyForestUploadsTheTimeAndShowsItAsTheWorldRecord()
     {
+        CommaDecimals();
         Start("BloodyForest");
         Host.Find("Finish").SetActive(true);
         Do("touch Player Finish");
@@ -35,6 +52,7 @@ public class LeaderboardTests : System.IDisposable
         using (HttpClient client = new HttpClient())
             foreach (string score in new[] { "Slow&time=80.5&level=BloodyForest", "Fast&time=40.25&level=BloodyForest", "Deep&time=100&level=FieryDepths" })
                 client.GetStringAsync("http://scores.example/supermeatball/addscore.php?username=" + score).Wait();
+        CommaDecimals();
         Start("MainMenu");
         Until(() => Text("DepthsScore1") != "");
         Assert.Equal(("1. 00:40:250 - Fast", "2. 01:20:500 - Slow", "", "1. 01:40:000 - Deep"),

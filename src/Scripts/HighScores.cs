@@ -39,8 +39,8 @@ public class HighScores : MonoBehaviour
 
     IEnumerator UploadNewHighScore(string username, float playerTime, string levelName)
     {
-        string hash = md5.Md5Sum(username + playerTime.ToString() + secretKey);
-        WWW hs_get = new WWW(addScoreURL + "username=" + WWW.EscapeURL(username) + "&time=" + playerTime + "&level=" + WWW.EscapeURL(levelName) + "&hash=" + hash);
+        string hash = md5.Md5Sum(username + playerTime.ToString(System.Globalization.CultureInfo.InvariantCulture) + secretKey);
+        WWW hs_get = new WWW(addScoreURL + "username=" + WWW.EscapeURL(username) + "&time=" + playerTime.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&level=" + WWW.EscapeURL(levelName) + "&hash=" + hash);
 
         yield return hs_get;
 
@@ -103,7 +103,7 @@ public class HighScores : MonoBehaviour
         {
             string[] entryInfo = entries[i].Split(new char[] { '|' });
             string username = entryInfo[0];
-            float time = float.Parse(entryInfo[1]);
+            float time = float.Parse(entryInfo[1], System.Globalization.CultureInfo.InvariantCulture);
 
             worldRecordList[i] = new WorldRecord(username, time);
         }
@@ -118,7 +118,7 @@ public class HighScores : MonoBehaviour
         {
             string[] entryInfo = entries[i].Split(new char[] { '|' });
             string username = entryInfo[0];
-            float time = float.Parse(entryInfo[1]);
+            float time = float.Parse(entryInfo[1], System.Globalization.CultureInfo.InvariantCulture);
             string levelName = entryInfo[2];
 
             highscoreList[i] = new Highscore(username, time, levelName);
