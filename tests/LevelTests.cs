@@ -30,7 +30,8 @@ public class LevelTests
     public void ATapJumpsLowerAndTripleJumpGivesTwoAirJumpsThenFloatSlowsTheFall()
     {
         Start("FieryDepths");
-        Do("hold Space");
+        // Stepping off a second ground while still on the first keeps a ground jump
+        Do("touch Player Wall 0 1", "leave Player Wall", "hold Space");
         float held = Velocity.y;
         Do("release Space");
         Assert.Equal(held / 2f, Velocity.y);
@@ -54,7 +55,7 @@ public class LevelTests
     public void PushingIntoAWallSlidesAndJumpsOffItAndGravityFlipsUntilDeath()
     {
         Start("FieryDepths");
-        Do("leave Player Ground", "touch Player Wall -1 0", "hold D");
+        Do("leave Player Ground", "touch Player Wall -1 0", "touch Player Ground -1 0", "leave Player Ground", "hold D");
         Assert.True(Velocity.y < 0f && Get<Animator>("Player").GetBool("WallSlideRight"));
         Do("key Space");
         Assert.True(Velocity.x < 0f && Velocity.y > 0f);

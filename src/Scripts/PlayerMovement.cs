@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class PlayerMovement : MonoBehaviour {
@@ -21,6 +22,8 @@ public class PlayerMovement : MonoBehaviour {
 
     private GameObject ground;
     private GameObject wall;
+    private readonly HashSet<GameObject> grounds = new HashSet<GameObject>(); // every ground and wall still touched
+    private readonly HashSet<GameObject> walls = new HashSet<GameObject>();
     private float wallDirection; // 1 when the wall is on the right, -1 on the left
     private int jumpsLeft;
     private float wallJumpTimer;
@@ -113,18 +116,22 @@ public class PlayerMovement : MonoBehaviour {
 
         if (normal.y * up > 0.5f) {
             ground = collision.gameObject;
+            grounds.Add(ground);
         }
         else if (normal.x > 0.5f || normal.x < -0.5f) {
             wall = collision.gameObject;
+            walls.Add(wall);
             wallDirection = normal.x > 0f ? -1f : 1f;
         }
     }
 
     void OnCollisionExit2D(Collision2D collision) {
-        if (collision.gameObject == ground) {
+        grounds.Remove(collision.gameObject);
+        walls.Remove(collision.gameObject);
+        if (grounds.Count == 0) {
             ground = null;
         }
-        if (collision.gameObject == wall) {
+        if (walls.Count == 0) {
             wall = null;
         }
     }
