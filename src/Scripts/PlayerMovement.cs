@@ -20,9 +20,7 @@ public class PlayerMovement : MonoBehaviour {
     private Rigidbody2D rb;
     private Animator animator;
 
-    private GameObject ground;
-    private GameObject wall;
-    private readonly HashSet<GameObject> grounds = new HashSet<GameObject>(); // every ground and wall still touched
+    private readonly HashSet<GameObject> grounds = new HashSet<GameObject>(); // the grounds and walls touched now
     private readonly HashSet<GameObject> walls = new HashSet<GameObject>();
     private float wallDirection; // 1 when the wall is on the right, -1 on the left
     private int jumpsLeft;
@@ -43,6 +41,8 @@ public class PlayerMovement : MonoBehaviour {
         }
 
         Vector2 velocity = rb.velocity;
+        bool onGround = grounds.Count > 0;
+        bool onWall = walls.Count > 0;
         float up = upSideDown ? -1f : 1f;
 
         // Movement input is ignored for a moment after a wall jump
@@ -53,12 +53,12 @@ public class PlayerMovement : MonoBehaviour {
             velocity.x = direction * movementSpeed;
         }
 
-        if (ground != null) {
+        if (onGround) {
             jumpsLeft = airJumps;
         }
 
         if (Input.GetKeyDown(KeyCode.Space)) {
-            if (wall != null && ground == null) {
+            if (onWall && !onGround) {
                 velocity.y = jumpForce * up;
                 velocity.x = -wallDirection * wallJumpForce;
                 wallJumpTimer = wallJumpTime;
@@ -66,7 +66,7 @@ public class PlayerMovement : MonoBehaviour {
             else if (ability_gravity) {
                 FlipGravity();
             }
-            else if (ground != null) {
+            else if (onGround) {
                 velocity.y = jumpForce * up;
             }
             else if (ability_jump && jumpsLeft > 0) {
@@ -82,8 +82,8 @@ public class PlayerMovement : MonoBehaviour {
             velocity.y *= 0.5f;
         }
 
-        bool falling = ground == null && velocity.y * up <= 0f;
-        bool wallSliding = falling && wall != null && direction == wallDirection;
+        bool falling = !onGround && velocity.y * up <= 0f;
+        bool wallSliding = falling && onWall && direction == wallDirection;
 
         if (wallSliding) {
             velocity.y = -wallSlideSpeed * up;
@@ -115,12 +115,10 @@ public class PlayerMovement : MonoBehaviour {
         float up = upSideDown ? -1f : 1f;
 
         if (normal.y * up > 0.5f) {
-            ground = collision.gameObject;
-            grounds.Add(ground);
+            grounds.Add(collision.gameObject);
         }
         else if (normal.x > 0.5f || normal.x < -0.5f) {
-            wall = collision.gameObject;
-            walls.Add(wall);
+            walls.Add(collision.gameObject);
             wallDirection = normal.x > 0f ? -1f : 1f;
         }
     }
@@ -128,11 +126,5 @@ public class PlayerMovement : MonoBehaviour {
     void OnCollisionExit2D(Collision2D collision) {
         grounds.Remove(collision.gameObject);
         walls.Remove(collision.gameObject);
-        if (grounds.Count == 0) {
-            ground = null;
-        }
-        if (walls.Count == 0) {
-            wall = null;
-        }
     }
 }
