@@ -39,8 +39,9 @@ public class HighScores : MonoBehaviour
 
     IEnumerator UploadNewHighScore(string username, float playerTime, string levelName)
     {
-        string hash = md5.Md5Sum(username + playerTime.ToString(System.Globalization.CultureInfo.InvariantCulture) + secretKey);
-        WWW hs_get = new WWW(addScoreURL + "username=" + WWW.EscapeURL(username) + "&time=" + playerTime.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&level=" + WWW.EscapeURL(levelName) + "&hash=" + hash);
+        string time = playerTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string hash = md5.Md5Sum(username + time + secretKey);
+        WWW hs_get = new WWW(addScoreURL + "username=" + WWW.EscapeURL(username) + "&time=" + time + "&level=" + WWW.EscapeURL(levelName) + "&hash=" + hash);
 
         yield return hs_get;
 
