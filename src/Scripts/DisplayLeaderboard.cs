@@ -15,7 +15,7 @@ public class DisplayLeaderboard : MonoBehaviour
     int bloodyNumber;
     int depthsNumber;
 
-    public void DispayWorldRecord(WorldRecord[] worldRecordList, float playerTime, bool error)
+    public void DisplayWorldRecord(WorldRecord[] worldRecordList, float playerTime, bool error)
     {
         if (!error)
         {

@@ -50,7 +50,7 @@ public class HighScores : MonoBehaviour
             DisplayLeaderboard(playerTime);
         } else
         {
-            displayLeaderboard.DispayWorldRecord(worldRecordList, playerTime, true);
+            displayLeaderboard.DisplayWorldRecord(worldRecordList, playerTime, true);
         }
     }
 
@@ -77,7 +77,7 @@ public class HighScores : MonoBehaviour
         {
             if (inGameScore) {
                 FormatWorldRecord(hs_get.text);
-                displayLeaderboard.DispayWorldRecord(worldRecordList, playerTime, false);
+                displayLeaderboard.DisplayWorldRecord(worldRecordList, playerTime, false);
             } else
             {
                 FormatHighScores(hs_get.text);
@@ -87,7 +87,7 @@ public class HighScores : MonoBehaviour
         {
             if (inGameScore)
             {
-                displayLeaderboard.DispayWorldRecord(worldRecordList, playerTime, true);
+                displayLeaderboard.DisplayWorldRecord(worldRecordList, playerTime, true);
             } else
             {
                 displayLeaderboard.OnHighscoresDownloaded(highscoreList, true);
