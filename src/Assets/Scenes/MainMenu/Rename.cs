@@ -13,7 +13,7 @@ public class Rename : MonoBehaviour
     [SerializeField] private TextMeshProUGUI errorMessage;
 
     private Regex regex = new Regex(@"^[a-zA-Z0-9 _.-]*$");
-    private int maxNameLenght = 18;
+    private int maxNameLength = 18;
     private string errorType;
     private bool newCharacter;
 
@@ -66,7 +66,7 @@ public class Rename : MonoBehaviour
     {
         if (regex.IsMatch(name))
         {
-            if (name.Length <= maxNameLenght)
+            if (name.Length <= maxNameLength)
             {
                 if (name.Length > 0)
                 {
